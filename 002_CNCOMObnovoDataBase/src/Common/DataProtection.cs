@@ -1,0 +1,170 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+
+namespace CN.COM.Obnovo.DataBase.Common
+{
+    /// <summary>
+    /// Salted password hashing and verification.
+    /// </summary>
+    class DataProtection
+    {
+        //You can't create a DataProtection object!
+        private DataProtection() { }
+
+        /// <summary>
+        /// This method will create a random salt, concatenate it with the plainText,
+        /// hash the result, concatenate the salt to the end of the result,
+        /// then convert the result into a Base64 string.
+        /// </summary>
+        /// <param name="plainText"></param>
+        /// <param name="hashAlgorithm"></param>
+        /// <param name="saltBytes"></param>
+        /// <returns></returns>
+        public static string ComputePassword(string plainText, string hashAlgorithm, byte[] saltBytes)
+        {
+            // If salt is not specified, generate it.
+            if (saltBytes == null)
+            {
+                // Define min and max salt sizes.
+                int minSaltSize = 4;
+                int maxSaltSize = 8;
+
+                // Generate a random number for the size of the salt
+                Random random = new Random();
+                int saltSize = random.Next(minSaltSize, maxSaltSize);
+
+                // Allocate a byte array to hold our salt.
+                saltBytes = new byte[saltSize];
+
+                // Initialize a random number generator.
+                RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
+
+                // Fill the salt with cryptographically strong byte value
+                rng.GetNonZeroBytes(saltBytes);
+            }
+
+            // Convert plain text into a byte array
+            byte[] plainTextBytes = Encoding.UTF8.GetBytes(plainText);
+
+            // Allocate array, which will hold plain text and salt
+            byte[] plainTextWithSaltBytes = new byte[plainTextBytes.Length + saltBytes.Length];
+
+            // Copy plain text bytes into resulting array
+            for (int i = 0; i < plainTextBytes.Length; i++)
+                plainTextWithSaltBytes[i] = plainTextBytes[i];
+
+            // Append salt bytes to the resulting array.
+            for (int i = 0; i < saltBytes.Length; i++)
+                plainTextWithSaltBytes[plainTextBytes.Length + i] = saltBytes[i];
+
+            // Because we support multiple hashing algorithms, we must define
+            // hash object as a common (abstract) base class. We will specify the
+            // actual hashing algorithm class later during object creation.
+            if (hashAlgorithm == null)
+                hashAlgorithm = "";
+
+            HashAlgorithm hash;
+            // Initialize appropriate hashing algorithm class.
+            switch (hashAlgorithm.ToUpper())
+            {
+                case "SHA1":
+                    hash = new SHA1Managed();
+                    break;
+
+                case "SHA256":
+                    hash = new SHA256Managed();
+                    break;
+
+                case "SHA384":
+                    hash = new SHA384Managed();
+                    break;
+
+                case "SHA512":
+                    hash = new SHA512Managed();
+                    break;
+
+                default:
+                    hash = new MD5CryptoServiceProvider();
+                    break;
+            }
+
+            // Compute hash value of our plain text with appended salt.
+            byte[] hashBytes = hash.ComputeHash(plainTextWithSaltBytes);
+
+            // Create array which will hold hash and original salt bytes.
+            byte[] hashWithSaltBytes = new byte[hashBytes.Length + saltBytes.Length];
+
+            // Copy hash bytes into resulting array.
+            for (int i = 0; i < hashBytes.Length; i++)
+                hashWithSaltBytes[i] = hashBytes[i];
+
+            // Append salt bytes to the result.
+            for (int i = 0; i < saltBytes.Length; i++)
+                hashWithSaltBytes[hashBytes.Length + i] = saltBytes[i];
+
+            // Convert result into a base64-encoded string.
+            string hashValue = Convert.ToBase64String(hashWithSaltBytes);
+
+            // Return the result.
+            return hashValue;
+        }
+
+        public static bool VerifyPassword(string plainText, string hashAlgorithm, string hashValue)
+        {
+            // Convert base64-encoded hash value into a byte array.
+            byte[] hashWithSaltBytes = Convert.FromBase64String(hashValue);
+
+            // We must know size of hash (without salt).
+            int hashSizeInBits, hashSizeInBytes;
+
+            if (hashAlgorithm == null)
+                hashAlgorithm = "";
+
+            // Size of hash is based on the specified algorithm.
+            switch (hashAlgorithm.ToUpper())
+            {
+                case "SHA1":
+                    hashSizeInBits = 160;
+                    break;
+
+                case "SHA256":
+                    hashSizeInBits = 256;
+                    break;
+
+                case "SHA384":
+                    hashSizeInBits = 384;
+                    break;
+
+                case "SHA512":
+                    hashSizeInBits = 512;
+                    break;
+
+                default: // Must be MD5
+                    hashSizeInBits = 128;
+                    break;
+            }
+
+            // Convert size of hash from bits to bytes.
+            hashSizeInBytes = hashSizeInBits / 8;
+
+            // Make sure that the specified hash value is long enough.
+            if (hashWithSaltBytes.Length < hashSizeInBytes)
+                return false;
+
+            // Allocate array to hold original salt bytes retrieved from hash.
+            byte[] saltBytes = new byte[hashWithSaltBytes.Length - hashSizeInBytes];
+
+            // Copy salt from the end of the hash to the new array.
+            for (int i = 0; i < saltBytes.Length; i++)
+                saltBytes[i] = hashWithSaltBytes[hashSizeInBytes + i];
+
+            // Compute a new hash string.
+            string expectedHashString = DataProtection.ComputePassword(plainText, hashAlgorithm, saltBytes);
+
+            // If the computed hash matches the specified hash,
+            // the plain text value must be correct.
+            return (hashValue == expectedHashString);
+        }
+    }
+}
