@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using CN.COM.Obnovo.DataBase.Entities;
 using CN.COM.Obnovo.DataBase.Common;
-using CN.COM.Obnovo.Common.Globals;
+using static CN.COM.Obnovo.Common.Globals;
 
 namespace CN.COM.Obnovo.DataBase
 {

@@ -109,8 +109,6 @@ namespace CN.COM.Obnovo.DataBase
             }
             else
             {
-                // The Format constructor prefixes the code, so FormatCode never equals the raw
-                // FormatCode column.
                 format = new Format(reader["FormatID"].ToString(), reader["FormatInfoID"].ToString(), reader["CompanyID"].ToString(), reader["FormatCode"].ToString(), reader["Name"].ToString());
             }
             format.FormatCode1 = reader["FormatCode1"].ToString();
@@ -118,8 +116,7 @@ namespace CN.COM.Obnovo.DataBase
         }
 
         /// <summary>
-        /// Reads to the end of the reader and gives an empty list for no rows. Each Format built
-        /// here gets the current year in its FormatCode.
+        /// Reads to the end of the reader and gives an empty list for no rows.
         /// </summary>
         protected virtual List<Format> GetFormatCollectionFromReader(IDataReader reader,bool isXml)
         {

@@ -69,6 +69,22 @@ namespace CN.COM.Obnovo.DataBase.Entities
         /// 保存
         /// </summary>
         Save = 6,
+        /// <summary>
+        /// 全部
+        /// </summary>
+        All = 7,
+        /// <summary>
+        /// 浏览
+        /// </summary>
+        Browse = 8,
+        /// <summary>
+        /// 以浏览模式打开
+        /// </summary>
+        OpenBrowseMode = 9,
+        /// <summary>
+        /// 最大权限
+        /// </summary>
+        SetMaxPrivileges = 10,
     }
 
     #endregion

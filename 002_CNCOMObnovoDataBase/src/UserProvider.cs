@@ -4,7 +4,7 @@ using CN.COM.Obnovo.DataBase.Entities;
 using System.Data;
 using CN.COM.Obnovo.DataBase.Common;
 using System.Data.Common;
-using CN.COM.Obnovo.Common.Globals;
+using static CN.COM.Obnovo.Common.Globals;
 
 namespace CN.COM.Obnovo.DataBase
 {

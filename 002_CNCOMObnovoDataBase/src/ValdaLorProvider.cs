@@ -1,5 +1,5 @@
 using System;
-using CN.COM.Obnovo.Common.Globals;
+using static CN.COM.Obnovo.Common.Globals;
 using CN.COM.Obnovo.DataBase.Common;
 
 namespace CN.COM.Obnovo.DataBase

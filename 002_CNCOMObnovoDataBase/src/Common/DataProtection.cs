@@ -7,7 +7,7 @@ namespace CN.COM.Obnovo.DataBase.Common
     /// <summary>
     /// Salted password hashing and verification.
     /// </summary>
-    class DataProtection
+    public class DataProtection
     {
         //You can't create a DataProtection object!
         private DataProtection() { }

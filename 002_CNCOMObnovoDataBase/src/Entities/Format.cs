@@ -89,10 +89,7 @@ namespace CN.COM.Obnovo.DataBase.Entities
             _formatId = formatId;
             _formatInfoId = formatInfoId;
             _companyId = companyId;
-            // Both constructors store the code as 'D' plus the given code plus the current year at
-            // construction time. For example, "A01" built in year Y becomes "DA01Y". The property
-            // setter and the parameterless constructor store the code unchanged.
-            _formatCode='D'+formatCode+DateTime.Now.Year.ToString();
+            _formatCode = formatCode;
             _name = name;
             _formatXml = formatXml;
             _description = description;
@@ -106,14 +103,21 @@ namespace CN.COM.Obnovo.DataBase.Entities
             _formatId = formatId;
             _formatInfoId = formatInfoId;
             _companyId = companyId;
-            // Same prefixing as the full constructor. FormatXml and Description stay null here.
-            _formatCode = 'D' + formatCode + DateTime.Now.Year.ToString();
+            _formatCode = formatCode;
             _name = name;
             
 
         }
         public Format()
         {
+        }
+
+        public string CodeName
+        {
+            get
+            {
+                return _name + (string.IsNullOrEmpty(_formatCode1) ? "" : "\u3000：\u3000" + _formatCode1);
+            }
         }
 
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CN.COM.Obnovo.DataBase.Entities;
 using CN.COM.Obnovo.UltraForms.Utility;
 using CN.COM.Obnovo.DataBase;
+using CN.COM.Obnovo.DataBase.Common;
 using CN.COM.Obnovo.Common;
 
 namespace CN.COM.Obnovo.UltraForms.Security

@@ -75,6 +75,13 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             InitializeComponent();
         }
 
+        public UltraBaseForm(string[] toolButtons, bool toolBarVisible)
+            : this()
+        {
+            AddToolButtons(toolButtons);
+            _tooBar.Visible = toolBarVisible;
+        }
+
         public virtual void Initialize(string param)
         { 
         }
@@ -105,7 +112,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
         /// throws IndexOutOfRangeException. Buttons not listed stay hidden, and permission checks
         /// can hide listed ones again.
         /// </summary>
-        protected void AddToolButtons(string[] range)
+        protected void AddToolButtons(params string[] range)
         {
             //set tooBar
             foreach (ToolStripItem tsb in this._tooBar.Items)

@@ -94,8 +94,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             // Reading Handle forces the window handle to be created, even from the constructor.
             Graphics g = Graphics.FromHwndInternal(Handle);
             IntPtr hdc = g.GetHdc();
-            this.screendpi = new Point(Win32.GetDeviceCaps(new HandleRef(g, hdc), Win32.LOGPIXELSX),
-                Win32.GetDeviceCaps(new HandleRef(g, hdc), Win32.LOGPIXELSY));
+            this.screendpi = new Point((int)g.DpiX, (int)g.DpiY);
             // Only 120 DPI gets its own rate: 567 / 120 ≈ 4.725 px/mm, close to 120 / 25.4. Any
             // other DPI keeps the previous rate.
             if (screendpi.X == 120)
@@ -230,7 +229,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 }
                 else
                 {
-                    string filePath = Path.Combine(Application.StartupPath, "images\\" + image);
+                    string filePath = Path.Combine(System.Windows.Forms.Application.StartupPath, "images/" + image);
                     backImage = new Bitmap(filePath);
                 }
                 pe.Graphics.DrawImage(backImage, 0, 0, pWidth, pHeight);
@@ -283,7 +282,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                     }
                     else if (label.UltraType.Equals("image"))
                     {
-                        string path = Path.Combine(Application.StartupPath, "schema\\" + label.Value);
+                        string path = Path.Combine(System.Windows.Forms.Application.StartupPath, "schema/" + label.Value);
                         Image image = new Bitmap(path);
                         g.DrawImage(image, label.Location.X + 0.5f, label.Location.Y + 0.5f);
                         g.RotateTransform(20f);

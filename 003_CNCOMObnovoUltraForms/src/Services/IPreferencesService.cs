@@ -1,0 +1,9 @@
+using System;
+
+namespace CN.COM.Obnovo.UltraForms.Services
+{
+    public interface IPreferencesService
+    {
+        PreferencesStore GetPreferencesStore(Type type);
+    }
+}
