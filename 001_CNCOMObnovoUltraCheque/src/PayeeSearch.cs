@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using CN.COM.Obnovo.UltraForms.UserInterface;
 using CN.COM.Obnovo.UltraForms.Application;
 using System.ComponentModel.Design;
-using CN.COM.Obnovo.DataBase.AppProvider;
+using static CN.COM.Obnovo.DataBase.AppProvider;
 using CN.COM.Obnovo.DataBase.Entities;
 
 namespace CN.COM.Obnovo.UltraCheque

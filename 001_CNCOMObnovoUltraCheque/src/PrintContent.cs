@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using CN.COM.Obnovo.DataBase.AppProvider;
+using static CN.COM.Obnovo.DataBase.AppProvider;
 using CN.COM.Obnovo.DataBase.Entities;
 using CN.COM.Obnovo.UltraForms.UserInterface;
 using CN.COM.Obnovo.UltraForms.Security;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using CN.COM.Obnovo.UltraForms.UserInterface;
-using CN.COM.Obnovo.DataBase.AppProvider;
+using static CN.COM.Obnovo.DataBase.AppProvider;
 using CN.COM.Obnovo.DataBase.Entities;
 using CN.COM.Obnovo.UltraForms;
 using CN.COM.Obnovo.UltraForms.Security;

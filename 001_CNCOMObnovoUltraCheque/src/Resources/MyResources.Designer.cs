@@ -26,7 +26,7 @@ namespace CN.COM.Obnovo.UltraCheque.Resources {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CN.COM.Obnovo.UltraCheque.Resources.MyResources", typeof(MyResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("CN.COM.Obnovo.UltraCheque.Resources.MyResources", global::System.Reflection.Assembly.Load("UltraCheque"));
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -758,6 +758,33 @@ namespace CN.COM.Obnovo.UltraCheque.Resources {
         internal static string Validation_Required {
             get {
                 return ResourceManager.GetString("Validation_Required", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Print Count must exist and large than 0的本地化字符串。
+        /// </summary>
+        public static string error_printinfo_printcount {
+            get {
+                return ResourceManager.GetString("error_printinfo_printcount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   查找类似 Printer doesn't exits or is not valid的本地化字符串。
+        /// </summary>
+        public static string error_printinfo_printerdriver {
+            get {
+                return ResourceManager.GetString("error_printinfo_printerdriver", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   查找类似 Printer name must exist的本地化字符串。
+        /// </summary>
+        public static string error_printinfo_printername {
+            get {
+                return ResourceManager.GetString("error_printinfo_printername", resourceCulture);
             }
         }
     }

@@ -50,14 +50,18 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
 
             Form form = (Form)Activator.CreateInstance(FindFormType(menuAction));
             UltraBaseForm baseForm = form as UltraBaseForm;
-            if (baseForm != null)
+            if (baseForm == null)
             {
-                baseForm.FunctionEntity = function;
-                baseForm.MenuId = menuId;
-                baseForm.Initialize(actionParameters);
+                // A dialog such as the password or backup window.
+                ShowDialog(form);
+                return;
             }
-            form.MdiParent = _appWindow;
-            form.Show();
+            baseForm.FunctionEntity = function;
+            baseForm.MenuId = menuId;
+            baseForm.MdiParent = _appWindow;
+            baseForm.Initialize(actionParameters);
+            if (!baseForm.IsDisposed)
+                baseForm.Show();
         }
 
         private static Type FindFormType(string typeName)
