@@ -89,6 +89,7 @@ namespace CN.COM.Obnovo.UltraForms.Security
             {   
                 case FormAction.All://All
                     break;
+                case FormAction.New:
                 case FormAction.Browse:
                     bResult = targetFunction.New;  
                     break;
@@ -104,6 +105,7 @@ namespace CN.COM.Obnovo.UltraForms.Security
                 case FormAction.Delete:
                     bResult = targetFunction.Delete;
                     break;
+                case FormAction.Save:
                 case FormAction.OpenBrowseMode:
                     bResult = targetFunction.Edit || targetFunction.New;
                     break;

@@ -1,0 +1,35 @@
+#!/usr/bin/env bash
+# Brings a Debian machine with only the .NET SDK up to what the program and its tests need
+# (Mono, Xvfb, CUPS with the PDF printer, unixODBC), then builds the solution and the stand-ins.
+# Sourced by test.sh and start.sh.
+set -euo pipefail
+ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
+PACKAGES="mono-devel libmono-i18n4.0-all xvfb xauth cups printer-driver-cups-pdf unixodbc unixodbc-dev gcc make"
+missing=""
+for p in $PACKAGES; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
+if [ -n "$missing" ]; then
+  apt-get update -q
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -q $missing
+fi
+dotnet build "$ROOT/UltraCheque.slnx" -nologo -v q
+dotnet build "$ROOT/stubs/SqlServer" -c Release -nologo -v q
+"$ROOT/stubs/vfpodbc/build.sh"
+export MONO_IOMAP=all
+
+# start_sql PORT DATAFILE: the SQL Server stand-in on 127.0.0.1, stopped when the calling script exits.
+start_sql() {
+  dotnet "$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll" --port "$1" --db "$2" \
+    --script "$ROOT/002_CNCOMObnovoDataBase/Database/UltraCheque.sql" &
+  SQL_PID=$!
+  trap 'kill $SQL_PID 2>/dev/null || true' EXIT
+  for _ in $(seq 100); do (echo >"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 0.2; done
+  echo "the SQL Server stand-in did not start" >&2; return 1
+}
+
+# start_printer: cupsd with the cups-pdf queue "PDF" as the default printer (PDFs go to ~/PDF).
+start_printer() {
+  pgrep -x cupsd >/dev/null || cupsd
+  for _ in $(seq 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
+  lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
+  lpadmin -d PDF
+}
