@@ -4,7 +4,7 @@
 # Sourced by test.sh and start.sh.
 set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
-PACKAGES="mono-devel libmono-i18n4.0-all xvfb xauth cups printer-driver-cups-pdf unixodbc unixodbc-dev gcc make"
+PACKAGES="mono-devel libmono-i18n4.0-all libmono-i18n-cjk4.0-cil xvfb xauth cups printer-driver-cups-pdf unixodbc unixodbc-dev gcc make"
 missing=""
 for p in $PACKAGES; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
@@ -13,8 +13,10 @@ if [ -n "$missing" ]; then
 fi
 dotnet build "$ROOT/UltraCheque.slnx" -nologo -v q
 dotnet build "$ROOT/stubs/SqlServer" -c Release -nologo -v q
-"$ROOT/stubs/vfpodbc/build.sh"
+sh "$ROOT/stubs/vfpodbc/build.sh"
 export MONO_IOMAP=all
+# The two Visual FoxPro DSNs of the ODBC driver stand-in.
+export ODBCSYSINI="$ROOT/stubs/vfpodbc" ODBCINI="$ROOT/stubs/vfpodbc/odbc.ini"
 
 # start_sql PORT DATAFILE: the SQL Server stand-in on 127.0.0.1, stopped when the calling script exits.
 start_sql() {

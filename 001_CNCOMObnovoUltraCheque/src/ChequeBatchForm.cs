@@ -44,7 +44,7 @@ namespace CN.COM.Obnovo.UltraCheque
             IServiceContainer sc = (IServiceContainer)GetService(typeof(IServiceContainer));
             if (sc != null)
             {
-                ResetLabelText((Form.ControlCollection)Controls);
+                ResetLabelText(Controls);
                 OnResetLanguage();
             }
         }

@@ -704,7 +704,7 @@ namespace CN.COM.Obnovo.UltraCheque
 
 
 
-        protected override void SetControlBlankValue(Form.ControlCollection controls)
+        protected override void SetControlBlankValue(Control.ControlCollection controls)
         {
             base.SetControlBlankValue(controls);
             this.cbbCategory.SelectedItem = "";

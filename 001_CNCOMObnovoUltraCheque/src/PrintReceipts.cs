@@ -585,7 +585,7 @@ namespace CN.COM.Obnovo.UltraCheque
             return isValidated;
         }
 
-        protected override void SetControlBlankValue(Form.ControlCollection controls)
+        protected override void SetControlBlankValue(Control.ControlCollection controls)
         {
             base.SetControlBlankValue(controls);
             // Blank values match the empty entries that BuildList inserts.

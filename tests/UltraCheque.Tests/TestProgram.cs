@@ -97,7 +97,7 @@ namespace UltraCheque.Tests
         /// </summary>
         public void ClickMenu(int id)
         {
-            ToolStripMenuItem item = (ToolStripMenuItem)Window.MainMenuStrip.Items.Find("menu_" + id, true)[0];
+            ToolStripMenuItem item = FindMenu(Window.MainMenuStrip.Items, "menu_" + id);
             int shown;
             do
             {
@@ -105,6 +105,17 @@ namespace UltraCheque.Tests
                 item.PerformClick();
                 System.Windows.Forms.Application.DoEvents();
             } while (RegisterWindowsShown > shown);
+        }
+
+        public static ToolStripMenuItem FindMenu(ToolStripItemCollection items, string name)
+        {
+            foreach (ToolStripMenuItem item in items)
+            {
+                ToolStripMenuItem found = item.Name == name ? item : FindMenu(item.DropDownItems, name);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         public T OpenForm<T>(int menuId) where T : Form

@@ -319,7 +319,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             if (toolBtn.Name.Equals("New")) //新建
             {
                 SetControlReadOnly(this.Controls, false);
-                SetControlBlankValue((Form.ControlCollection)this.Controls);
+                SetControlBlankValue(this.Controls);
             }
             else if (toolBtn.Name.Equals("Edit"))
             {
@@ -363,7 +363,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                         RecordCount = this.ReceiveRecordCount();
                         if (RecordCount == 0)
                         {
-                            SetControlBlankValue((Form.ControlCollection)this.Controls);
+                            SetControlBlankValue(this.Controls);
                         }
                         else
                         {
@@ -542,7 +542,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             this.Text = _resourceService.GetString(this.GetType().ToString().Replace(".","_"));
             // Only labels placed directly on the form are translated. Labels inside a GroupBox or
             // other container are not reached.
-            ResetLabelText((Form.ControlCollection)this.Controls);
+            ResetLabelText(this.Controls);
             this.OnResetLanguage();
         }
 
@@ -604,7 +604,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
         /// Only text boxes placed directly on the form are blanked. Combo boxes, pickers, check
         /// boxes and grouped controls keep their values.
         /// </summary>
-        protected virtual void SetControlBlankValue(Form.ControlCollection controls)
+        protected virtual void SetControlBlankValue(Control.ControlCollection controls)
         {
             foreach (Control control in controls)
             {
@@ -616,7 +616,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             }
         }
 
-        protected void ResetLabelText(Form.ControlCollection controls)
+        protected void ResetLabelText(Control.ControlCollection controls)
         {
             foreach (Control control in controls)
             {
