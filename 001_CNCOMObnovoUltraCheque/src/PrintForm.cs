@@ -14,6 +14,7 @@ namespace CN.COM.Obnovo.UltraCheque
     using System.Data;
     using System.Data.SqlClient;
     using System.Drawing;
+    using System.Drawing.Drawing2D;
     using System.Drawing.Printing;
     using System.IO;
     using System.Resources;
@@ -293,7 +294,11 @@ namespace CN.COM.Obnovo.UltraCheque
 
                         RectangleF rectangle = new RectangleF(label.Location.X + 0.5f, label.Location.Y + 0.5f,
                             label.Width, label.Height * rate);
-                        g.DrawString(label.Value, label.Font, Brushes.Black, rectangle);
+                        // Filled as a path of the font's size in millimetres: libgdiplus's DrawString ignores
+                        // the millimetre page unit (it draws nothing into a rectangle), its paths follow it.
+                        GraphicsPath text = new GraphicsPath();
+                        text.AddString(label.Value, label.Font.FontFamily, (int)label.Font.Style, label.Font.SizeInPoints * 25.4f / 72, rectangle, sf);
+                        g.FillPath(Brushes.Black, text);
                     }
                     else if (label.UltraType.Equals("image"))
                     {
@@ -304,7 +309,7 @@ namespace CN.COM.Obnovo.UltraCheque
                        g.RotateTransform(-20);
                        // The image is loaded from a file named by the label value, in the schema
                        // folder under the startup path.
-                       string filePath = Path.Combine(Application.StartupPath, "schema\\"+label.Value);
+                       string filePath = Path.Combine(Application.StartupPath, "schema/"+label.Value);
                        Image _image = new Bitmap(filePath);
                        g.DrawImage(_image,label.Location.X + 0.5f, label.Location.Y + 0.5f);
                         g.RotateTransform(20);

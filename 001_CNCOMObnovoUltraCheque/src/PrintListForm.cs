@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.ComponentModel.Design;
 using System.Data;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Data.SqlClient;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
@@ -281,12 +282,16 @@ namespace CN.COM.Obnovo.UltraCheque
                         RectangleF rectangle =
                             new RectangleF(label.Location.X + 0.5f, label.Location.Y + 0.5f, label.Width, label.Height * (dRow));
                         //Draw the normal cheque.
-                        g.DrawString(value, label.Font, Brushes.Black, rectangle);
+                        // Filled as a path of the font's size in millimetres: libgdiplus's DrawString ignores
+                        // the millimetre page unit (it draws nothing into a rectangle), its paths follow it.
+                        GraphicsPath text = new GraphicsPath();
+                        text.AddString(value, label.Font.FontFamily, (int)label.Font.Style, label.Font.SizeInPoints * 25.4f / 72, rectangle, format);
+                        g.FillPath(Brushes.Black, text);
                     }
                     else if (label.UltraType.Equals("image") && !string.IsNullOrEmpty(value))
                     {
                         g.RotateTransform(-20);
-                        string filename = Path.Combine(Application.StartupPath, "schema\\" + value);
+                        string filename = Path.Combine(Application.StartupPath, "schema/" + value);
                         Image image = new Bitmap(filename);
                         g.DrawImage(image, label.Location.X + 0.5f, label.Location.Y + 0.5f);
                         g.RotateTransform(20);

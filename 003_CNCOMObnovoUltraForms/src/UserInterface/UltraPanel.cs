@@ -93,8 +93,8 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
         {
             // Reading Handle forces the window handle to be created, even from the constructor.
             Graphics g = Graphics.FromHwndInternal(Handle);
-            IntPtr hdc = g.GetHdc();
             this.screendpi = new Point((int)g.DpiX, (int)g.DpiY);
+            IntPtr hdc = g.GetHdc();
             // Only 120 DPI gets its own rate: 567 / 120 ≈ 4.725 px/mm, close to 120 / 25.4. Any
             // other DPI keeps the previous rate.
             if (screendpi.X == 120)
@@ -277,8 +277,12 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                     if (label.UltraType.Equals("normal"))
                     {
                         // The 0.5 mm offset keeps the text inside the label's border.
-                        g.DrawString(label.Value, label.Font,
-                    Brushes.Black, label.Location.X + 0.5f, label.Location.Y + 0.5f);
+                        // Filled as a path of the font's size in millimetres: libgdiplus's DrawString ignores
+                        // the millimetre page unit (it draws nothing into a rectangle), its paths follow it.
+                        GraphicsPath text = new GraphicsPath();
+                        text.AddString(label.Value, label.Font.FontFamily, (int)label.Font.Style, label.Font.SizeInPoints * 25.4f / 72,
+                            new PointF(label.Location.X + 0.5f, label.Location.Y + 0.5f), StringFormat.GenericDefault);
+                        g.FillPath(Brushes.Black, text);
                     }
                     else if (label.UltraType.Equals("image"))
                     {
