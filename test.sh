@@ -3,7 +3,8 @@
 # printer, and the WinForms tests under Xvfb.
 source "$(dirname "$0")/setup.sh"
 DATA="$(mktemp -d)"
-start_sql 14331 "$DATA/UltraCheque.db"
+export ULTRACHEQUE_TEST_PORT="${ULTRACHEQUE_TEST_PORT:-14331}"
+start_sql "$ULTRACHEQUE_TEST_PORT" "$DATA/UltraCheque.db"
 start_printer
 cd "$ROOT/tests/UltraCheque.Tests/bin/Debug/net48"
 # The runner sits beside the program's files, so that Application.StartupPath finds

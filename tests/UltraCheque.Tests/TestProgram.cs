@@ -15,7 +15,7 @@ namespace UltraCheque.Tests
 {
     /// <summary>
     /// The program as Program.Main joins it, against the SQL Server stand-in that test.sh starts
-    /// on port 14331: the settings of UltraCheque.exe.config, the services, the administrator
+    /// on port 14331 (or ULTRACHEQUE_TEST_PORT): the settings of UltraCheque.exe.config, the services, the administrator
     /// logged in and the main window. Messages are recorded instead of shown.
     /// </summary>
     public class TestProgram : IDisposable, IUltraUIService
@@ -36,7 +36,7 @@ namespace UltraCheque.Tests
             {
                 var settings = (Globals.ProviderSettings)field.GetValue(null);
                 ConnectionStringSettings entry = config.ConnectionStrings.ConnectionStrings[field.Name];
-                settings.ConnectionString = entry.ConnectionString.Replace(",14330", ",14331");
+                settings.ConnectionString = entry.ConnectionString.Replace(",14330", "," + (Environment.GetEnvironmentVariable("ULTRACHEQUE_TEST_PORT") ?? "14331"));
                 settings.ProviderType = entry.ProviderName;
             }
         }
