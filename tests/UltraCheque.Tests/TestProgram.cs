@@ -70,20 +70,19 @@ namespace UltraCheque.Tests
             {
                 if (!form.Visible || !form.Modal)
                     continue;
-                if (form is FormRegister)
-                {
-                    // The licence check of a menu click found no key: close the register window,
-                    // the way a user without a key does.
-                    RegisterWindowsShown++;
-                    form.Close();
-                    continue;
-                }
                 int index = _dialogActions.FindIndex(a => a.Key.IsInstanceOfType(form));
                 if (index >= 0)
                 {
                     Action<Form> action = _dialogActions[index].Value;
                     _dialogActions.RemoveAt(index);
                     action(form);
+                }
+                else if (form is FormRegister)
+                {
+                    // The licence check of a menu click found no key: close the register window,
+                    // the way a user without a key does.
+                    RegisterWindowsShown++;
+                    form.Close();
                 }
             }
         }
