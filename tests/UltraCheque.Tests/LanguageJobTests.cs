@@ -54,6 +54,7 @@ namespace UltraCheque.Tests
             string target = Path.Combine(dir, "out.xls");
             IOfficeService office = (IOfficeService)_program.App.GetService(typeof(IOfficeService));
 
+            _program.Messages.Clear();
             office.SetTemplatePath(folder + "/missing");
             Assert.Single(_program.Messages);
             office.SetTemplatePath(folder);
