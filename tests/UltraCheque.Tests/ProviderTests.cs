@@ -47,6 +47,12 @@ namespace UltraCheque.Tests
             Assert.Single(found);
             Assert.Equal("Acme " + tag, found[0].Company);
             Assert.Equal(2, AppProvider.Payees.GetPayeeCollection(tag, null, null).Count);
+
+            // The search shows the newest hundred (TOP 100).
+            for (int i = 0; i < 100; i++)
+                AppProvider.Payees.InsertPayee(new Payee(Guid.NewGuid().ToString(), AppProvider.System.CurrentCompany.CompanyId,
+                    tag + "x" + i, "Many " + tag), "admin");
+            Assert.Equal(100, AppProvider.Payees.GetPayeeCollection(tag, null, null).Count);
         }
 
         [Fact]
