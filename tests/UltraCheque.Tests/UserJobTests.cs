@@ -66,6 +66,11 @@ namespace UltraCheque.Tests
             var company = rights.Single(r => r.FunctionId == "FN_COMPANY");
             Assert.True(company.Search);
             Assert.False(company.Delete);
+            FormUser users = _program.OpenForm<FormUser>(4100);
+            _program.OnDialog<UserSearch>(search => search.Pick("lblUserName", _userId));
+            users.Press("Search");
+            Assert.Equal("Clerk", users.Get("txtDisplayName"));
+            users.Dispose();
 
             UltraSecurityContext.Current.LoginUser(_userId, "pw1");
             TestForm companies = _program.OpenForm<TestForm>(1100);
