@@ -590,7 +590,9 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblLeft.Location = new System.Drawing.Point(140, 572);
             this.lblLeft.Name = "lblLeft";
-            this.lblLeft.Size = new System.Drawing.Size(52, 12);
+            // 14 px high, not 12, here and for the other one-line labels: Mono draws no text in a label
+            // lower than a line of its font (13 px).
+            this.lblLeft.Size = new System.Drawing.Size(52, 14);
             this.lblLeft.TabIndex = 6;
             this.lblLeft.Text = "Left";
             // 
@@ -598,7 +600,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblTop.Location = new System.Drawing.Point(260, 572);
             this.lblTop.Name = "lblTop";
-            this.lblTop.Size = new System.Drawing.Size(60, 12);
+            this.lblTop.Size = new System.Drawing.Size(60, 14);
             this.lblTop.TabIndex = 6;
             this.lblTop.Text = "Top";
             // 
@@ -606,7 +608,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblWidth.Location = new System.Drawing.Point(388, 572);
             this.lblWidth.Name = "lblWidth";
-            this.lblWidth.Size = new System.Drawing.Size(62, 12);
+            this.lblWidth.Size = new System.Drawing.Size(62, 14);
             this.lblWidth.TabIndex = 6;
             this.lblWidth.Text = "Width";
             // 
@@ -614,7 +616,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblHeight.Location = new System.Drawing.Point(519, 572);
             this.lblHeight.Name = "lblHeight";
-            this.lblHeight.Size = new System.Drawing.Size(68, 12);
+            this.lblHeight.Size = new System.Drawing.Size(68, 14);
             this.lblHeight.TabIndex = 6;
             this.lblHeight.Text = "Height";
             // 
@@ -641,7 +643,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblFont.Location = new System.Drawing.Point(650, 573);
             this.lblFont.Name = "lblFont";
-            this.lblFont.Size = new System.Drawing.Size(46, 12);
+            this.lblFont.Size = new System.Drawing.Size(46, 14);
             this.lblFont.TabIndex = 6;
             this.lblFont.Text = "Font";
             // 
@@ -802,7 +804,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblDescription.Location = new System.Drawing.Point(14, 124);
             this.lblDescription.Name = "lblDescription";
-            this.lblDescription.Size = new System.Drawing.Size(91, 12);
+            this.lblDescription.Size = new System.Drawing.Size(91, 14);
             this.lblDescription.TabIndex = 6;
             this.lblDescription.Text = "Description";
             // 
@@ -847,7 +849,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             this.lblFormatPicture.Location = new System.Drawing.Point(14, 156);
             this.lblFormatPicture.Name = "lblFormatPicture";
-            this.lblFormatPicture.Size = new System.Drawing.Size(91, 12);
+            this.lblFormatPicture.Size = new System.Drawing.Size(91, 14);
             this.lblFormatPicture.TabIndex = 18;
             this.lblFormatPicture.Text = "FormatPicture";
             // 
@@ -871,7 +873,7 @@ namespace CN.COM.Obnovo.UltraCheque
             // 
             // pictureDialog
             // 
-            this.pictureDialog.Filter = " Image files (*.jpg)|*.jpg|(*.png)|*.png|(*.bmp)|*.bmp\"";
+            this.pictureDialog.Filter = " Image files (*.jpg)|*.jpg|(*.png)|*.png|(*.bmp)|*.bmp";
             // 
             // PrintFormat
             // 

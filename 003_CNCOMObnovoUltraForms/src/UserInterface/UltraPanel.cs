@@ -309,8 +309,10 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             {
                 if (i % 10 == 0)
                 {//输出刻度尺数字
-                    g.DrawString((i / 10).ToString(),
-                    f, Brushes.Black, i - 1, 1);
+                    // A path, as the labels' text in DrawContent: libgdiplus's DrawString ignores the millimetre unit.
+                    GraphicsPath digits = new GraphicsPath();
+                    digits.AddString((i / 10).ToString(), f.FontFamily, (int)f.Style, f.SizeInPoints * 25.4f / 72, new PointF(i - 1, 1), StringFormat.GenericDefault);
+                    g.FillPath(Brushes.Black, digits);
                     //输出刻度尺标线
                     g.DrawLine(p, i, 4.5f, i, 6);
                 }
@@ -323,8 +325,9 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             {
                 if (i % 10 == 0)
                 {//输出刻度尺数字
-                    g.DrawString((i / 10).ToString(),
-                    f, Brushes.Black, 1, i - 1, format);
+                    GraphicsPath digits = new GraphicsPath();
+                    digits.AddString((i / 10).ToString(), f.FontFamily, (int)f.Style, f.SizeInPoints * 25.4f / 72, new PointF(1, i - 1), format);
+                    g.FillPath(Brushes.Black, digits);
                     //输出刻度尺标线
                     g.DrawLine(p, 4.5f, i, 6, i);
                 }
