@@ -257,10 +257,11 @@ namespace CN.COM.Obnovo.UltraCheque
                     break;
             }
             margins = tmpMargins;
-            // The translation is set before PageUnit changes, so x and y are scaled as millimetres
-            // along with everything drawn after.
-            e.Graphics.TranslateTransform(x, y);
+            // x and y are millimetres, like everything drawn after. PageUnit is set first: on a
+            // printer page libgdiplus draws the first item after a later PageUnit change with the
+            // translation still in the old unit.
             e.Graphics.PageUnit = GraphicsUnit.Millimeter;
+            e.Graphics.TranslateTransform(x, y);
             // The outline appears only in the preview. The page rendered just after Print is
             // clicked skips it, and the flag is cleared so later previews show the outline again.
             if (!_startPrint)
@@ -577,6 +578,9 @@ namespace CN.COM.Obnovo.UltraCheque
             printDialog.Document = this.pdMain;
             if (printDialog.ShowDialog().Equals(DialogResult.OK))
             {
+                // Mono's PrintPreviewControl leaves its preview controller on the document, so the
+                // printer's controller is set back here, or Print would only render another preview.
+                this.pdMain.PrintController = new StandardPrintController();
                 this.pdMain.Print();
                 if (OnPrintToPrinter != null)
                 {
