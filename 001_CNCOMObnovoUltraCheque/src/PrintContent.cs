@@ -647,6 +647,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 BaseErrorProvider.SetError(txtCode, _resourceService.GetStringFormat("Validation_Required", lblChequeCode.Text));
                 result = false;
             }
+            else BaseErrorProvider.SetError(txtCode, "");
 
             #region v2.0
             // A read-only amount is not checked. Otherwise the amount must be present and above
@@ -691,7 +692,7 @@ namespace CN.COM.Obnovo.UltraCheque
                     BaseErrorProvider.SetError(this.ccbPay, "");
                 }
             }
-            BaseErrorProvider.SetError(this.ccbPay, "");
+            else BaseErrorProvider.SetError(this.ccbPay, "");
             return result;
         }
 
