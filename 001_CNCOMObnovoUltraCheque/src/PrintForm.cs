@@ -69,6 +69,7 @@ namespace CN.COM.Obnovo.UltraCheque
             if (_Info == null)
             {
                 this._Info = new PrintInfo();
+                this._Info.PrintLayout = _checkP;
                 this.tsbVL.Checked = true;
                 store.SetValue("PrintInfo", _Info);
                 this.pdMain.DefaultPageSettings.Landscape = true;
@@ -199,6 +200,8 @@ namespace CN.COM.Obnovo.UltraCheque
             //设置预览的可印刷范围
             float sw = e.PageBounds.Width / ruleRate;
             float sh = e.PageBounds.Height / ruleRate;
+            // Mono's PageBounds keep the paper's portrait size on a landscape page.
+            if (e.PageSettings.Landscape && sw < sh) { float w = sw; sw = sh; sh = w; }
             float x=0f;
             float y=0f;
             // The field is scaled only while the offsets are computed and is restored below, so
