@@ -179,48 +179,49 @@ namespace UltraCheque.Tests
         public void LayoutMarginAndPaperDownAreThereWhenPrintFormOpensAgain()
         {
             string xml = Steps.Layout(ChequeInfo, null).GetXml();
-            IPreferencesService service = (IPreferencesService)_program.App.GetService(typeof(IPreferencesService));
-            PreferencesStore store = service.GetPreferencesStore(typeof(PrintInfo));
-            PrintInfo kept = (PrintInfo)store.GetValue("PrintInfo");
-            object[] before = kept == null ? null : new object[] { kept.PrintLayout, kept.PageMargin, kept.PaperDown };
-            string folder = (string)typeof(PreferencesService).GetField("_folder", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "UltraChequeTests", Guid.NewGuid().ToString());
+            object service = _program.App.GetService(typeof(IPreferencesService));
+            UsePreferences(new PreferencesService(folder));
             try
             {
-                PrintForm first = new PrintForm(ChequeInfo, xml);
-                first.Show();
-                first.Press("tsbHR");
+                using (PrintForm first = new PrintForm(ChequeInfo, xml))
+                    first.Close();
+                PrintForm second = new PrintForm(ChequeInfo, xml);
+                Assert.Equal(new[] { true, false }, new[] { "tsbVL", "tsbHR" }.Select(name => Checked(second, name)));
+                second.Show();
+                second.Press("tsbHR");
                 _program.OnDialog<FormMargin>(margin =>
                 {
                     ((NumericUpDown)margin.Controls.Find("nudMargin", true)[0]).Value = 7.5m;
                     margin.Press("btnOK");
                 });
-                first.Press("tsbMargin");
-                first.Press("tsbPaperDown");
-                first.Close();
+                second.Press("tsbMargin");
+                second.Press("tsbPaperDown");
+                second.Close();
 
                 // The next run of the program reads them from the preferences file.
-                _program.App.RemoveService(typeof(IPreferencesService));
-                _program.App.AddService(typeof(IPreferencesService), new PreferencesService(folder));
-                using (PrintForm second = new PrintForm(ChequeInfo, xml))
+                UsePreferences(new PreferencesService(folder));
+                using (PrintForm third = new PrintForm(ChequeInfo, xml))
                 {
-                    Assert.Equal(new[] { false, false, true, false, true },
-                        new[] { "tsbHL", "tsbVL", "tsbHR", "tsbVR", "tsbPaperDown" }.Select(name => ((ToolStripButton)Steps.Item(second, name)).Checked));
-                    Assert.Equal(7.5f, (float)typeof(PrintForm).GetField("margins", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(second));
+                    Assert.Equal(new[] { false, true, true }, new[] { "tsbVL", "tsbHR", "tsbPaperDown" }.Select(name => Checked(third, name)));
+                    Assert.Equal(7.5f, (float)typeof(PrintForm).GetField("margins", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(third));
                 }
             }
             finally
             {
-                _program.App.RemoveService(typeof(IPreferencesService));
-                _program.App.AddService(typeof(IPreferencesService), service);
-                kept = (PrintInfo)store.GetValue("PrintInfo");
-                if (before != null)
-                {
-                    kept.PrintLayout = (int)before[0];
-                    kept.PageMargin = (float)before[1];
-                    kept.PaperDown = (bool)before[2];
-                }
-                store.SetValue("PrintInfo", before == null ? null : kept);
+                UsePreferences(service);
             }
+        }
+
+        private void UsePreferences(object service)
+        {
+            _program.App.RemoveService(typeof(IPreferencesService));
+            _program.App.AddService(typeof(IPreferencesService), service);
+        }
+
+        private static bool Checked(PrintForm print, string button)
+        {
+            return ((ToolStripButton)Steps.Item(print, button)).Checked;
         }
 
         private void NewCheque(string code, string payee, string amount, Format layout = null)
