@@ -69,6 +69,7 @@ namespace CN.COM.Obnovo.UltraCheque
             if (_Info == null)
             {
                 this._Info = new PrintInfo();
+                this._Info.PrintLayout = _checkP;
                 this.tsbVL.Checked = true;
                 store.SetValue("PrintInfo", _Info);
                 this.pdMain.DefaultPageSettings.Landscape = true;
@@ -199,6 +200,8 @@ namespace CN.COM.Obnovo.UltraCheque
             //设置预览的可印刷范围
             float sw = e.PageBounds.Width / ruleRate;
             float sh = e.PageBounds.Height / ruleRate;
+            // Mono's PageBounds keep the paper's portrait size on a landscape page.
+            if (e.PageSettings.Landscape && sw < sh) { float w = sw; sw = sh; sh = w; }
             float x=0f;
             float y=0f;
             // The field is scaled only while the offsets are computed and is restored below, so
@@ -257,10 +260,11 @@ namespace CN.COM.Obnovo.UltraCheque
                     break;
             }
             margins = tmpMargins;
-            // The translation is set before PageUnit changes, so x and y are scaled as millimetres
-            // along with everything drawn after.
-            e.Graphics.TranslateTransform(x, y);
+            // x and y are millimetres, like everything drawn after. PageUnit is set first: on a
+            // printer page libgdiplus draws the first item after a later PageUnit change with the
+            // translation still in the old unit.
             e.Graphics.PageUnit = GraphicsUnit.Millimeter;
+            e.Graphics.TranslateTransform(x, y);
             // The outline appears only in the preview. The page rendered just after Print is
             // clicked skips it, and the flag is cleared so later previews show the outline again.
             if (!_startPrint)
@@ -577,6 +581,9 @@ namespace CN.COM.Obnovo.UltraCheque
             printDialog.Document = this.pdMain;
             if (printDialog.ShowDialog().Equals(DialogResult.OK))
             {
+                // Mono's PrintPreviewControl leaves its preview controller on the document, so the
+                // printer's controller is set back here, or Print would only render another preview.
+                this.pdMain.PrintController = new StandardPrintController();
                 this.pdMain.Print();
                 if (OnPrintToPrinter != null)
                 {
