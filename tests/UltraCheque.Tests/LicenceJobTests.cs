@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
+using CN.COM.Obnovo.UltraCheque.Common;
+using CN.COM.Obnovo.UltraForms.Services;
 using CN.COM.Obnovo.UltraCheque;
 using CN.COM.Obnovo.UltraForms.Utility;
 using Microsoft.Win32;
@@ -50,6 +54,34 @@ namespace UltraCheque.Tests
             finally
             {
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\Obnovo", false);
+            }
+        }
+
+        [Fact]
+        public void TrialRefusesToPrintPastThirty()
+        {
+            Assert.False(new Hasher().CompareAuthorizationKey());
+            object service = _program.App.GetService(typeof(IPreferencesService));
+            var preferences = new PreferencesService(Path.Combine(Path.GetTempPath(), "UltraChequeTests", Guid.NewGuid().ToString()));
+            preferences.GetPreferencesStore(typeof(PrintInfo)).SetValue("PrintInfo", new PrintInfo { PrintLayout = 4, PrintCount = 31 });
+            _program.App.RemoveService(typeof(IPreferencesService));
+            _program.App.AddService(typeof(IPreferencesService), preferences);
+            try
+            {
+                string cheque = "66E10DA9-7206-4064-8F51-103705D11C91";
+                using (PrintForm print = new PrintForm(cheque, Steps.Layout(cheque, null).GetXml()))
+                {
+                    bool logged = false;
+                    print.OnPrintToPrinter += delegate { logged = true; };
+                    print.Show();
+                    Assert.DoesNotContain(false, Steps.PrintToPrinter(print));
+                    Assert.False(logged);
+                }
+            }
+            finally
+            {
+                _program.App.RemoveService(typeof(IPreferencesService));
+                _program.App.AddService(typeof(IPreferencesService), service);
             }
         }
     }
