@@ -237,8 +237,12 @@ namespace CN.COM.Obnovo.UltraCheque
             // Restore the unscaled margin. Without this, each page would multiply margins by
             // ruleRate again, and the offsets would keep growing.
             margins = tmpMargin;
-            e.Graphics.TranslateTransform(leftPixel, topPixel);
+            // Mono prints all pages on one Graphics, so the last page's translation is undone first.
+            e.Graphics.ResetTransform();
+            // PageUnit first: libgdiplus draws the first shape after a PageUnit change with a translation
+            // made before it still in the old unit (.NET draws the same in either order).
             e.Graphics.PageUnit = GraphicsUnit.Millimeter;
+            e.Graphics.TranslateTransform(leftPixel, topPixel);
 
             // The grey alignment border is drawn only in preview, never on the printed page.
             if (!_startPrint)
@@ -564,6 +568,9 @@ namespace CN.COM.Obnovo.UltraCheque
             printDialog.Document = pdMain;
             if (printDialog.ShowDialog().Equals(DialogResult.OK))
             {
+                // Mono's PrintPreviewControl leaves its preview controller on the document (.NET puts
+                // the old one back), so without this Print() only renders the preview again.
+                pdMain.PrintController = new StandardPrintController();
                 pdMain.Print();
 
                 //已打印之后更新状态栏的Count
