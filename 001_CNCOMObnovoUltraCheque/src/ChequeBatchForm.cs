@@ -69,6 +69,9 @@ namespace CN.COM.Obnovo.UltraCheque
             List<Content> listContents = AppProvider.Contents.GetContentCollection(_formatInfo.FormatInfoId, cbbFormat.SelectedValue.ToString());
             Content all = new Content();
             all.ContentId = "-1";
+            // Mono shows an item whose ContentCode is null by its type name (.NET shows it empty),
+            // and that text would then pass as a start or end code.
+            all.ContentCode = "";
             listContents.Insert(0, all);
 
             // Each combo gets its own BindingSource. If they shared one list source, they would
@@ -206,10 +209,13 @@ namespace CN.COM.Obnovo.UltraCheque
                                 // "Format_<table>".
                                 string tableName = relation.RelationName.Replace("Format_", "");
 
-                                // Detail tables with no rows are skipped, and only the first
-                                // detail row of each table is copied.
+                                // Only the first detail row of each table is copied. PrintListForm
+                                // picks the row by page number, so a cheque without a row (e.g. no
+                                // remark) gets an empty one to keep the next cheques on their pages.
                                 if (tempDs.Tables[tableName].Rows.Count > 0)
                                     ds.Tables[tableName].Rows.Add(tempDs.Tables[tableName].Rows[0].ItemArray);
+                                else
+                                    ds.Tables[tableName].Rows.Add(ds.Tables[tableName].NewRow());
                             }
                             si++;
 
