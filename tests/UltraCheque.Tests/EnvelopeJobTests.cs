@@ -113,7 +113,7 @@ namespace UltraCheque.Tests
         {
             PreferencesStore store = ((IPreferencesService)program.App.GetService(typeof(IPreferencesService))).GetPreferencesStore(typeof(PrintInfo));
             PrintInfo before = (PrintInfo)store.GetValue("PrintInfo") ?? new PrintInfo();
-            int layout = before.PrintLayout == 0 ? 4 : before.PrintLayout;
+            int layout = before.PrintLayout;
             float margin = before.PageMargin;
             bool down = before.PaperDown;
             try
