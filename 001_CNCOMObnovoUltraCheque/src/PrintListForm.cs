@@ -72,6 +72,7 @@ namespace CN.COM.Obnovo.UltraCheque
             if (_Info == null)
             {
                 _Info = new PrintInfo();
+                _Info.PrintLayout = _checkP;
                 this.tsbVL.Checked = true;
                 // The first open saves defaults at once, so later opens take the else branch.
                 store.SetValue("PrintInfo", _Info);//第一次打开后默认设置并存储到ragistry
