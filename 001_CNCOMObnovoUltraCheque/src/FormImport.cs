@@ -39,7 +39,9 @@ namespace CN.COM.Obnovo.UltraCheque
                 // A folder counts as an old database only if Company.Dbf is in it. Start stays
                 // disabled otherwise.
                 string fileName = Path.Combine(fbdOldPath.SelectedPath, "Company.Dbf");
-                if (!File.Exists(fileName))
+                // Mono on Linux: file names are case-sensitive, so the name is compared ignoring
+                // case, as Windows does (COMPANY.DBF, Company.dbf).
+                if (Array.Find(Directory.GetFiles(fbdOldPath.SelectedPath), f => f.Equals(fileName, StringComparison.OrdinalIgnoreCase)) == null)
                 {
                     MessageBox.Show("不正確的數據庫資料夾，請重新選擇。");
                     btnStart.Enabled = false;
