@@ -52,5 +52,27 @@ namespace UltraCheque.Tests
             Assert.Equal("66E10DA9-7206-4064-8F51-103705D11C91", cheques.GetFormParam());
             cheques.Dispose();
         }
+
+        [Fact]
+        public void EveryFormMenuOpensItsScreen()
+        {
+            _program.Messages.Clear();
+            var menus = new CN.COM.Obnovo.UltraForms.Schema.MenuShema();
+            menus.ReadXml(System.IO.Path.Combine(Application.StartupPath, "SystemMenus.xml"));
+            foreach (var menu in menus.MenuItems.Rows.Cast<CN.COM.Obnovo.UltraForms.Schema.MenuShema.MenuItemsRow>().Where(m => m.MenuType == "Form"))
+            {
+                string opened = null;
+                if (!typeof(CN.COM.Obnovo.UltraForms.UserInterface.UltraBaseForm).IsAssignableFrom(typeof(MainForm).Assembly.GetType(menu.MenuAction)))
+                    _program.OnDialog<Form>(dialog => { opened = dialog.GetType().FullName; dialog.Close(); });
+                _program.ClickMenu(menu.MenuID);
+                foreach (Form child in _program.Window.MdiChildren)
+                {
+                    opened = child.GetType().FullName;
+                    child.Dispose();
+                }
+                Assert.Equal(menu.MenuAction, opened);
+            }
+            Assert.Empty(_program.Messages);
+        }
     }
 }
