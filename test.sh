@@ -10,6 +10,8 @@ cd "$ROOT/tests/UltraCheque.Tests/bin/Debug/net48"
 # The runner sits beside the program's files, so that Application.StartupPath finds
 # SystemMenus.xml and the layout schemas as in the program's own folder.
 cp "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/"* .
+# Mono's file dialogs start in the folder they last used, which a former run may have removed.
+rm -f "$HOME/.mono/mwf_config"
 set +e
 xvfb-run -a mono xunit.console.exe \
   UltraCheque.Tests.dll -noappdomain -parallel none "$@" | tee "$DATA/result.txt"
