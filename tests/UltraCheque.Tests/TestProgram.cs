@@ -70,7 +70,8 @@ namespace UltraCheque.Tests
             {
                 if (!form.Visible || !form.Modal)
                     continue;
-                int index = _dialogActions.FindIndex(a => a.Key.IsInstanceOfType(form));
+                // The register window goes only to an action that asks for it by name.
+                int index = _dialogActions.FindIndex(a => a.Key.IsInstanceOfType(form) && (a.Key == typeof(FormRegister) || !(form is FormRegister)));
                 if (index >= 0)
                 {
                     Action<Form> action = _dialogActions[index].Value;
