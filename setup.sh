@@ -4,7 +4,7 @@
 # Sourced by test.sh and start.sh.
 set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
-PACKAGES="mono-devel libmono-i18n4.0-all libmono-i18n-cjk4.0-cil xvfb xauth cups printer-driver-cups-pdf unixodbc unixodbc-dev gcc make"
+PACKAGES="mono-devel libmono-i18n4.0-all libmono-i18n-cjk4.0-cil xvfb xauth cups printer-driver-cups-pdf unixodbc unixodbc-dev gcc make procps"
 missing=""
 for p in $PACKAGES; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
 if [ -n "$missing" ]; then
