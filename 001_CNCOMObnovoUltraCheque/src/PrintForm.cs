@@ -298,11 +298,16 @@ namespace CN.COM.Obnovo.UltraCheque
 
                         RectangleF rectangle = new RectangleF(label.Location.X + 0.5f, label.Location.Y + 0.5f,
                             label.Width, label.Height * rate);
-                        // Filled as a path of the font's size in millimetres: libgdiplus's DrawString ignores
-                        // the millimetre page unit (it draws nothing into a rectangle), its paths follow it.
+                        // Filled as a path: libgdiplus's DrawString ignores the millimetre page unit (it draws
+                        // nothing into a rectangle), its paths follow it. The path is built ten times larger, in
+                        // tenths of a millimetre, and filled scaled back: on a printer page libgdiplus fills a path
+                        // only to about one unit, which runs the strokes of Chinese glyphs together.
                         GraphicsPath text = new GraphicsPath();
-                        text.AddString(label.Value, label.Font.FontFamily, (int)label.Font.Style, label.Font.SizeInPoints * 25.4f / 72, rectangle, sf);
+                        text.AddString(label.Value, label.Font.FontFamily, (int)label.Font.Style, label.Font.SizeInPoints * 254f / 72,
+                            new RectangleF(rectangle.X * 10, rectangle.Y * 10, rectangle.Width * 10, rectangle.Height * 10), sf);
+                        g.ScaleTransform(0.1f, 0.1f);
                         g.FillPath(Brushes.Black, text);
+                        g.ScaleTransform(10, 10);
                     }
                     else if (label.UltraType.Equals("image"))
                     {

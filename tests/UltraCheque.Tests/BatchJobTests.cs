@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CN.COM.Obnovo.DataBase;
 using CN.COM.Obnovo.DataBase.Entities;
@@ -34,7 +33,7 @@ namespace UltraCheque.Tests
             _program.Messages.Clear();
             _layout = EnvelopeJobTests.MakeLayout(ChequeInfoId, _tag, "payee", 20, 22, 180);
             for (int i = 1; i <= 5; i++)
-                _cheques.Add(MakeCheque(_tag + "0" + i, "Payee " + i + " " + _tag, i == 3 ? null : "Remark " + i));
+                _cheques.Add(MakeCheque(_tag + "0" + i, "陳大文 " + i + " " + _tag, i == 3 ? null : "Remark " + i));
             _form = _program.OpenForm<ChequeBatchForm>(2200);
         }
 
@@ -76,7 +75,7 @@ namespace UltraCheque.Tests
             List<ContentLog> logs = AppProvider.Contents.GetContentLogCollection(ChequeInfoId)
                 .Where(l => _cheques.Any(c => c.ContentId == l.ContentId)).ToList();
             Assert.Equal(new[] { _tag + "02", _tag + "03", _tag + "04" }, logs.Select(l => l.ContentCode).OrderBy(c => c));
-            Assert.True(NewPdf(start, 3));
+            Assert.All(Steps.StrokesAcross(Steps.NewPdf(start, 3)), strokes => Assert.True(strokes >= 5, "the Chinese payee is legible on each printed page"));
         }
 
         [Fact]
@@ -135,20 +134,6 @@ namespace UltraCheque.Tests
             values.ReadXml(new StringReader(cheque.ContentXml));
             using (PrintListForm form = new PrintListForm(ChequeInfoId, _layout.FormatXml, values, 1))
                 return EnvelopeJobTests.Pages(form).Single();
-        }
-
-        /// <summary>
-        /// Whether the printer queue wrote a PDF of that many pages to ~/PDF since start (other
-        /// programs' jobs may land there too).
-        /// </summary>
-        private static bool NewPdf(DateTime start, int pages)
-        {
-            DirectoryInfo folder = new DirectoryInfo(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"));
-            for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(200))
-                if (folder.Exists && folder.GetFiles("*.pdf").Any(f => f.LastWriteTime >= start.AddSeconds(-1) &&
-                    Regex.Matches(File.ReadAllText(f.FullName), "/Type\\s*/Page(?!s)").Count == pages))
-                    return true;
-            return false;
         }
     }
 }

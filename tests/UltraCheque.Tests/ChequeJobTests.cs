@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using CN.COM.Obnovo.DataBase;
@@ -336,6 +340,64 @@ namespace UltraCheque.Tests
                 print.Press("tsbPrint");
             }
             return previews;
+        }
+
+        /// <summary>
+        /// The newest PDF of that many pages that the printer queue wrote to ~/PDF since start, once
+        /// the queue is empty (other programs' jobs may land there too), or null.
+        /// </summary>
+        public static string NewPdf(DateTime start, int pages)
+        {
+            DirectoryInfo folder = new DirectoryInfo(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"));
+            for (int i = 0; i < 100; i++, Thread.Sleep(200))
+            {
+                FileInfo pdf = folder.Exists ? folder.GetFiles("*.pdf").Where(f => f.LastWriteTime >= start.AddSeconds(-1))
+                    .OrderByDescending(f => f.LastWriteTime).FirstOrDefault() : null;
+                if (pdf != null && Run("lpstat", "-o") == "" && Regex.Matches(File.ReadAllText(pdf.FullName), "/Type\\s*/Page(?!s)").Count == pages)
+                    return pdf.FullName;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// For each page of a PDF rendered at 300 dpi, the most strokes that one vertical line crosses
+        /// within one line of text: five or more through a legible Chinese glyph such as 陳 or 伍,
+        /// fewer through the same glyph filled into a block, or through Latin text.
+        /// </summary>
+        public static List<int> StrokesAcross(string pdf)
+        {
+            string prefix = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Run("pdftoppm", "-r 300 -gray \"" + pdf + "\" " + prefix);
+            List<int> pages = new List<int>();
+            foreach (string file in Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(prefix) + "*.pgm").OrderBy(f => f))
+            {
+                byte[] data = File.ReadAllBytes(file);
+                Match header = Regex.Match(Encoding.ASCII.GetString(data, 0, 40), "^P5\\s+(\\d+)\\s+(\\d+)\\s+\\d+\\s");
+                int width = int.Parse(header.Groups[1].Value), height = int.Parse(header.Groups[2].Value), most = 0;
+                Func<int, int, bool> ink = (x, y) => data[header.Length + y * width + x] < 128;
+                Func<int, bool> inkedRow = y => Enumerable.Range(0, width).Any(x => ink(x, y));
+                for (int y = 0; y < height; y++)
+                {
+                    int top = y;
+                    while (y < height && inkedRow(y))
+                        y++;
+                    for (int x = 0; x < width && y > top; x++)
+                        most = Math.Max(most, Enumerable.Range(top, y - top).Count(r => ink(x, r) && (r == top || !ink(x, r - 1))));
+                }
+                pages.Add(most);
+                File.Delete(file);
+            }
+            return pages;
+        }
+
+        private static string Run(string program, string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output.Trim();
+            }
         }
 
         /// <summary>

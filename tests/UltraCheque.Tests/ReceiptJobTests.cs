@@ -62,7 +62,9 @@ namespace UltraCheque.Tests
             PrintForm print = _program.Window.MdiChildren.OfType<PrintForm>().Single();
             Assert.Equal(new[] { payer, "01-04-2026", "伍佰陸拾元整", "560.00", "Membership" },
                 new[] { "company", "date", "dollar", "amount", "desc" }.Select(name => Steps.Label(print, name).Value));
+            DateTime start = DateTime.Now;
             Assert.Contains(false, Steps.PrintToPrinter(print));
+            Assert.True(Steps.StrokesAcross(Steps.NewPdf(start, 1)).Single() >= 5, "the Chinese words are legible on the printed page");
 
             ContentLog log = AppProvider.Contents.GetContentLogCollection(saved.FormatInfoId).Single(l => l.ContentId == saved.ContentId);
             Assert.Equal(code, log.ContentCode);
