@@ -28,10 +28,12 @@ start_sql() {
   echo "the SQL Server stand-in did not start" >&2; return 1
 }
 
-# start_printer: cupsd with the cups-pdf queue "PDF" as the default printer (PDFs go to ~/PDF).
+# start_printer: cupsd with the raw cups-pdf queue "PDF" as the default printer (PDFs go to ~/PDF).
 start_printer() {
   pgrep -x cupsd >/dev/null || cupsd
   for _ in $(seq 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
-  lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd
+  # Raw, also over an older queue with the cups-pdf PPD: its filter turned landscape pages 2 and
+  # later once more, as Mono sends the landscape option beside its landscape PostScript.
+  lpadmin -p PDF -E -v cups-pdf:/ -m raw
   lpadmin -d PDF
 }
