@@ -7,3 +7,5 @@ start_sql 14330 "$ROOT/data/UltraCheque.db"
 start_printer
 cd "$ROOT/001_CNCOMObnovoUltraCheque/bin/Debug/net48"
 if [ -n "${DISPLAY:-}" ]; then mono UltraCheque.exe; else xvfb-run -a mono UltraCheque.exe; fi
+# BackupDB.exe, which Tools -> Backup starts as the program ends, still needs the SQL stand-in.
+while pgrep -f BackupDB.exe >/dev/null; do sleep 0.2; done

@@ -54,6 +54,10 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             {
                 // A dialog such as the password or backup window.
                 ShowDialog(form);
+                // Mono: Application.Exit in a dialog (BackupForm's OK) closes every window but ends
+                // only the dialog's loop; the main loop's quit message is lost with the main window.
+                if (_appWindow.IsDisposed)
+                    Environment.Exit(0);
                 return;
             }
             baseForm.FunctionEntity = function;
