@@ -54,6 +54,7 @@ namespace UltraCheque.Tests
             EnvelopeJobTests.AcceptDialogs(() => _form.Press("Print"));
 
             PrintListForm print = _program.Window.MdiChildren.OfType<PrintListForm>().Single();
+            Assert.Empty(Steps.InOverflow(print));
             Assert.Equal(_cheques.Skip(1).Take(3).Select(Cheque), EnvelopeJobTests.Pages(print));
 
             // To the printer with the layout centred, which moves every page alike.

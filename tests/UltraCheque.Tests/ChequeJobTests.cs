@@ -76,6 +76,7 @@ namespace UltraCheque.Tests
 
             _form.Press("Print");
             PrintForm print = _program.Window.MdiChildren.OfType<PrintForm>().Single();
+            Assert.Empty(Steps.InOverflow(print));
             Assert.Equal(new[] { payee, "05-Mar-2026", "1,234.56", "acPayee.png", "", "March rent" },
                 new[] { "payee", "date", "amount", "acPayee", "bearer", "remark" }.Select(name => Steps.Label(print, name).Value));
             Assert.Equal(new System.Drawing.Point(20, 22), Steps.Label(print, "payee").Location);
@@ -340,6 +341,15 @@ namespace UltraCheque.Tests
                 print.Press("tsbPrint");
             }
             return previews;
+        }
+
+        /// <summary>
+        /// The names of a preview's toolbar buttons that went to the toolbar's overflow menu.
+        /// </summary>
+        public static IEnumerable<string> InOverflow(Form preview)
+        {
+            return preview.Controls.OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>())
+                .Where(item => item.Placement != ToolStripItemPlacement.Main).Select(item => item.Name);
         }
 
         /// <summary>

@@ -87,6 +87,15 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
         public void ShowPrintForm(Form form)
         {
             form.MdiParent = _appWindow;
+            // Mono gives toolbars an 11-point menu font, which makes the previews' text buttons wider
+            // than designed and puts the last ones in the overflow menu: in the form's font, on a form
+            // as wide as they need, they all fit.
+            foreach (Control control in form.Controls)
+                if (control is ToolStrip)
+                {
+                    control.Font = form.Font;
+                    form.Width += Math.Max(0, control.PreferredSize.Width - control.Width);
+                }
             form.Show();
         }
 
