@@ -9,8 +9,8 @@ using CN.COM.Obnovo.UltraForms.UserInterface;
 namespace CN.COM.Obnovo.UltraCheque
 {
     /// <summary>
-    /// Asks for the distance, in millimetres, from the paper's edge to the printed layout
-    /// (PrintInfo.PageMargin).
+    /// Asks for the page margin (PrintInfo.PageMargin) that PrintForm and PrintListForm keep between
+    /// the paper's edge and the printed layout.
     /// </summary>
     public class FormMargin : UltraForm
     {
@@ -54,7 +54,7 @@ namespace CN.COM.Obnovo.UltraCheque
             lblMargin.AutoSize = true;
             lblMargin.Location = new Point(12, 18);
             lblMargin.Name = "lblMargin";
-            lblMargin.Text = "Margin (mm)";
+            lblMargin.Text = "Margin";
             //
             // nudMargin
             //
