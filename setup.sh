@@ -35,5 +35,7 @@ start_printer() {
   # Raw, also over an older queue with the cups-pdf PPD: its filter turned landscape pages 2 and
   # later once more, as Mono sends the landscape option beside its landscape PostScript.
   lpadmin -p PDF -E -v cups-pdf:/ -m raw
+  # A raw job's title is the same every time: the job number keeps each job's PDF apart.
+  sed -i 's/^#\?Label .*/Label 2/' /etc/cups/cups-pdf.conf
   lpadmin -d PDF
 }
