@@ -58,6 +58,9 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 // only the dialog's loop; the main loop's quit message is lost with the main window.
                 if (_appWindow.IsDisposed)
                     Environment.Exit(0);
+                // Disposed here: Mono's finalizer would lay out the closed dialog on its own thread
+                // as the program ends, and crash it.
+                form.Dispose();
                 return;
             }
             baseForm.FunctionEntity = function;
@@ -89,13 +92,15 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             form.MdiParent = _appWindow;
             // Mono gives toolbars an 11-point menu font, which makes the previews' text buttons wider
             // than designed and puts the last ones in the overflow menu: in the form's font, on a form
-            // as wide as they need, they all fit.
+            // as wide as they need, at the main window's left edge, they all show.
             foreach (Control control in form.Controls)
                 if (control is ToolStrip)
                 {
                     control.Font = form.Font;
                     form.Width += Math.Max(0, control.PreferredSize.Width - control.Width);
                 }
+            form.StartPosition = FormStartPosition.Manual;
+            form.Location = new System.Drawing.Point(0, 0);
             form.Show();
         }
 
