@@ -56,6 +56,17 @@ namespace UltraCheque.Tests
         }
 
         [Fact]
+        public void ContentWithoutItsOptionalFieldsIsStoredAndSaved()
+        {
+            Content content = new Content { ContentId = Guid.NewGuid().ToString(), FormatInfoId = "66E10DA9-7206-4064-8F51-103705D11C91",
+                CompanyId = AppProvider.System.CurrentCompany.CompanyId, ContentCode = "N" + Environment.TickCount % 100000, Remark = "note" };
+            AppProvider.Contents.InsertContent(content, "admin");
+            content.Remark = null;
+            AppProvider.Contents.SaveContent(content, "admin");
+            Assert.Equal("", AppProvider.Contents.GetContentById(content.ContentId).Remark);
+        }
+
+        [Fact]
         public void UserPasswordIsCheckedAgainstItsHash()
         {
             string id = "u" + Environment.TickCount % 100000;

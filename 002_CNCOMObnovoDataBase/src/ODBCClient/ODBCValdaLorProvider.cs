@@ -72,6 +72,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                     throw new Exception("Company code is exists!");
                 }
             }
+            read.Close();
 
             foreach (CompanyProfile profile in companies)
             {
@@ -142,6 +143,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 payee.CompanyId = profile.CompanyId;
                 payees.Add(payee);
             }
+            read.Close();
 
             //insert payee to sql
             Dictionary<string, Payee> payeeIdList = new Dictionary<string, Payee>();
@@ -155,8 +157,8 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 payeecmd.Parameters.Add("@CompanyID", SqlDbType.NVarChar).Value = payee.CompanyId;
                 payeecmd.Parameters.Add("@PayeeCode", SqlDbType.NVarChar).Value = payee.PayeeCode;
                 payeecmd.Parameters.Add("@Company", SqlDbType.NVarChar).Value = payee.Company;
-                payeecmd.Parameters.Add("@Address", SqlDbType.VarChar).Value = payee.Address;
-                payeecmd.Parameters.Add("@ContactPerson", SqlDbType.VarChar).Value = payee.ContactPerson;
+                payeecmd.Parameters.Add("@Address", SqlDbType.NVarChar).Value = payee.Address;
+                payeecmd.Parameters.Add("@ContactPerson", SqlDbType.NVarChar).Value = payee.ContactPerson;
                 payeecmd.Parameters.Add("@Phone", SqlDbType.VarChar).Value = payee.Phone;
                 payeecmd.Parameters.Add("@Fax", SqlDbType.VarChar).Value = payee.Fax;
                 payeecmd.Parameters.Add("@Email", SqlDbType.VarChar).Value = payee.Email;
@@ -206,6 +208,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 format.FormatXml = Assistance.GenerateBankXml(read);
                 formats.Add(format);
             }
+            read.Close();
 
             Dictionary<string, Format> bankIdList = new Dictionary<string, Format>();
 
@@ -222,7 +225,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 banksqlcon.Parameters.Add("@FormatCode", SqlDbType.NVarChar).Value = format.FormatCode;
                 banksqlcon.Parameters.Add("@FormatCode1", SqlDbType.NVarChar).Value = format.FormatCode1;
                 banksqlcon.Parameters.Add("@Name", SqlDbType.NVarChar).Value = format.Name;
-                banksqlcon.Parameters.Add("@Description", SqlDbType.VarChar).Value = format.Description;
+                banksqlcon.Parameters.Add("@Description", SqlDbType.NVarChar).Value = format.Description;
                 banksqlcon.Parameters.Add("@FormatXml", SqlDbType.Xml).Value = format.FormatXml;
                 banksqlcon.Parameters.Add("@CreatedBy", SqlDbType.NVarChar).Value = userName;
                 banksqlcon.Parameters.Add("@CreatedOn", SqlDbType.DateTime).Value = DateTime.Now;
@@ -311,6 +314,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 content.ContentXml = Assistance.GenerateChequeBankXml(read, format, payee, content);
                 contents.Add(content);
             }
+            read.Close();
 
             foreach (Content content in contents)
             {
@@ -372,6 +376,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
 
                 formats.Add(format);
             }
+            read.Close();
 
             foreach (Format format in formats)
             {
@@ -384,7 +389,7 @@ namespace CN.COM.Obnovo.DataBase.ODBCClient {
                 banksqlcon.Parameters.Add("@FormatCode", SqlDbType.NVarChar).Value = format.FormatCode;
                 banksqlcon.Parameters.Add("@FormatCode1", SqlDbType.NVarChar).Value = format.FormatCode1;
                 banksqlcon.Parameters.Add("@Name", SqlDbType.NVarChar).Value = format.Name;
-                banksqlcon.Parameters.Add("@Description", SqlDbType.VarChar).Value = format.Description;
+                banksqlcon.Parameters.Add("@Description", SqlDbType.NVarChar).Value = format.Description;
                 banksqlcon.Parameters.Add("@FormatXml", SqlDbType.Xml).Value = format.FormatXml;
                 banksqlcon.Parameters.Add("@CreatedBy", SqlDbType.NVarChar).Value = userName;
                 banksqlcon.Parameters.Add("@CreatedOn", SqlDbType.DateTime).Value = DateTime.Now;

@@ -56,8 +56,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 SqlCommand cmd = new SqlCommand("UPDATE TB_CONTENT SET FormatInfoID = @FormatInfoID,CompanyID=@CompanyID, FormatID=@FormatID, ContentCode = @ContentCode,Content1 = @Content1, Content2 = @Content2,Content3=@Content3,Content4=@Content4,ContentNum=@ContentNum,ContentXml = @ContentXml,Category = @Category,Remark=@Remark, UpdatedBy=@UpdatedBy,UpdatedOn=@UpdatedOn WHERE ContentID= @ContentID", conn);
                 cmd.CommandType = CommandType.Text;
 
-                // A null property value is sent as a parameter with no value, which SQL Server
-                // rejects. Columns meant to be NULL need DBNull.Value.
                 cmd.Parameters.Add("@ContentID", SqlDbType.VarChar).Value = content.ContentId;
                 cmd.Parameters.Add("@FormatInfoID", SqlDbType.VarChar).Value = content.FormatInfoId;
                 cmd.Parameters.Add("@CompanyID", SqlDbType.VarChar).Value = content.CompanyId;
@@ -74,6 +72,10 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 cmd.Parameters.Add("@UpdatedBy", SqlDbType.NVarChar).Value = userName;
                 // DateTime.Now is the client's local clock, as for CreatedOn at insert.
                 cmd.Parameters.Add("@UpdatedOn", SqlDbType.DateTime).Value = DateTime.Now;
+                // A null property value would go as a parameter with no value, which SQL Server
+                // rejects: it is sent as NULL.
+                foreach (SqlParameter parameter in cmd.Parameters)
+                    if (parameter.Value == null) parameter.Value = DBNull.Value;
 
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
@@ -109,6 +111,8 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 // CreatedOn is set only here, and SaveContent never changes it. The newest-first
                 // orderings, the row numbers and GenerateMaxContentCode all depend on it.
                 cmd.Parameters.Add("@CreatedOn", SqlDbType.DateTime).Value = DateTime.Now;
+                foreach (SqlParameter parameter in cmd.Parameters)
+                    if (parameter.Value == null) parameter.Value = DBNull.Value;
 
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
@@ -138,6 +142,8 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 cmd.Parameters.Add("@Category", SqlDbType.NVarChar).Value = log.Category;
                 cmd.Parameters.Add("@Remark", SqlDbType.NVarChar).Value = log.Remark;
                 cmd.Parameters.Add("@PrintedBy", SqlDbType.NVarChar).Value = log.PrintedBy;
+                foreach (SqlParameter parameter in cmd.Parameters)
+                    if (parameter.Value == null) parameter.Value = DBNull.Value;
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
             }
