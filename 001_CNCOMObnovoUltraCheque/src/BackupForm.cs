@@ -51,6 +51,7 @@ namespace CN.COM.Obnovo.UltraCheque
 			{
 				// Release the service reference so the disposed form no longer holds it.
 				_resourceService = null;
+				components.Dispose();
 			}
 
 			base.Dispose(disposing);

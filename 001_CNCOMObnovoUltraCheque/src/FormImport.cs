@@ -279,7 +279,7 @@ namespace CN.COM.Obnovo.UltraCheque
                     childRow["height"] = GetNewSize(reader, "naddressheight");
                     string dateFontStr = reader["caddressfont"].ToString().Trim();
                     string[] dateFont = dateFontStr.Split(new char[1] { ',' });
-                    childRow["fontName"] = dateFont[0];
+                    childRow["fontName"] = string.IsNullOrEmpty(dateFont[0]) ? "Microsoft Sans Serif" : dateFont[0];
                     childRow["fontSize"] = dateFont.Length > 1 ? dateFont[1] : "12";
                     if (dateFont.Length > 2 && dateFont[2].Equals("B"))
                     {
@@ -303,7 +303,7 @@ namespace CN.COM.Obnovo.UltraCheque
                     // Company and contact reuse the address font field.
                     string dateFontStr = reader["caddressfont"].ToString().Trim();
                     string[] dateFont = dateFontStr.Split(new char[1] { ',' });
-                    childRow["fontName"] = dateFont[0];
+                    childRow["fontName"] = string.IsNullOrEmpty(dateFont[0]) ? "Microsoft Sans Serif" : dateFont[0];
                     childRow["fontSize"] = dateFont.Length > 1 ? dateFont[1] : "12";
                     if (dateFont.Length > 2 && dateFont[2].Equals("B"))
                     {
@@ -328,7 +328,7 @@ namespace CN.COM.Obnovo.UltraCheque
                     childRow["height"] = 6;
                     string dateFontStr = reader["caddressfont"].ToString().Trim();
                     string[] dateFont = dateFontStr.Split(new char[1] { ',' });
-                    childRow["fontName"] = dateFont[0];
+                    childRow["fontName"] = string.IsNullOrEmpty(dateFont[0]) ? "Microsoft Sans Serif" : dateFont[0];
                     childRow["fontSize"] = dateFont.Length > 1 ? dateFont[1] : "12";
                     if (dateFont.Length > 2 && dateFont[2].Equals("B"))
                     {

@@ -47,6 +47,7 @@ namespace CN.COM.Obnovo.UltraCheque
             if (disposing)
             {
                 _resourceService = null;
+                components.Dispose();
             }
 
             base.Dispose(disposing);

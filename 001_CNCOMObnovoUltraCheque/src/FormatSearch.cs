@@ -199,11 +199,11 @@ namespace CN.COM.Obnovo.UltraCheque
         }
 
         /// <summary>
-        /// A cell double-click confirms the selection the same way as the OK button.
+        /// A double-click on a row, not on a column header, confirms the selection as the OK button does.
         /// </summary>
         private void dgCompany_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            OnFinshSelected();
+            if (e.RowIndex >= 0) OnFinshSelected();
         }
     }
 }

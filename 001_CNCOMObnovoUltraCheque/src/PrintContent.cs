@@ -842,7 +842,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 }
                 else
                 {
-                    this.txtDollars.Text = DecimalToUpper.ToUpper(Convert.ToDecimal(this.txtHK.Text));
+                    if (decimal.TryParse(txtHK.Text, out decimal amount)) this.txtDollars.Text = DecimalToUpper.ToUpper(amount);
                 }
             }
         }
@@ -869,7 +869,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 }
                 else
                 {
-                    this.txtDollars.Text = DecimalToUpper.ToUpper(Convert.ToDecimal(this.txtHK.Text));
+                    if (decimal.TryParse(txtHK.Text, out decimal amount)) this.txtDollars.Text = DecimalToUpper.ToUpper(amount);
                 }
             }
         }

@@ -319,8 +319,8 @@ namespace CN.COM.Obnovo.UltraCheque
                        // The image is loaded from a file named by the label value, in the schema
                        // folder under the startup path.
                        string filePath = Path.Combine(Application.StartupPath, "schema/"+label.Value);
-                       Image _image = new Bitmap(filePath);
-                       g.DrawImage(_image,label.Location.X + 0.5f, label.Location.Y + 0.5f);
+                       using (Image _image = new Bitmap(filePath))
+                           g.DrawImage(_image,label.Location.X + 0.5f, label.Location.Y + 0.5f);
                         g.RotateTransform(20);
                     }
 
@@ -512,6 +512,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 _Info.PageMargin = margins;
                 this.ppcPreview.InvalidatePreview();
             }
+            fm.Dispose();
         }
 
         /// <summary>

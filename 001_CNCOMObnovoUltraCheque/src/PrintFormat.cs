@@ -1224,10 +1224,6 @@ namespace CN.COM.Obnovo.UltraCheque
          {
              if (pictureDialog.ShowDialog().Equals(DialogResult.OK))
              {
-                 // The previous image is removed from the store at once, not on Save. A saved
-                 // layout that still points to it will load with the default picture.
-                 if (_currentImage != null)
-                     AppProvider.Formats.DeleteFormatImage(_currentImage.ImageId);
                  String filePath = pictureDialog.FileName;
                  String fileName = Path.GetFileName(filePath);
                  txtFormatPicture.Text = fileName;
@@ -1235,6 +1231,10 @@ namespace CN.COM.Obnovo.UltraCheque
                  UltraImage image = new UltraImage(Guid.NewGuid().ToString(), fileName);
                  image.ImageContent = imageContent;
                  AppProvider.Formats.InsertFormatImage(image);
+                 // The previous image leaves the store only when it was uploaded since the layout or
+                 // template was loaded or saved: a loaded one may still be named by saved layouts.
+                 if (_currentImage != null && (_currentFormat == null || !_currentFormat.FormatXml.Contains(_currentImage.ImageId)))
+                     AppProvider.Formats.DeleteFormatImage(_currentImage.ImageId);
                  _currentImage = image;
                  ultraPanel1.Images = image.ImageContent;
                  ultraPanel1.Invalidate();

@@ -302,8 +302,8 @@ namespace CN.COM.Obnovo.UltraCheque
                     {
                         g.RotateTransform(-20);
                         string filename = Path.Combine(Application.StartupPath, "schema/" + value);
-                        Image image = new Bitmap(filename);
-                        g.DrawImage(image, label.Location.X + 0.5f, label.Location.Y + 0.5f);
+                        using (Image image = new Bitmap(filename))
+                            g.DrawImage(image, label.Location.X + 0.5f, label.Location.Y + 0.5f);
                         g.RotateTransform(20);
                     }
 

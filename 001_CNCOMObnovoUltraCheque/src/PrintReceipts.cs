@@ -679,7 +679,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 }   
                 else                                  
                 {
-                    txtDollars.Text = DecimalToUpper.ToUpper(Convert.ToDecimal(txtHK.Text));
+                    if (decimal.TryParse(txtHK.Text, out decimal amount)) txtDollars.Text = DecimalToUpper.ToUpper(amount);
                 }
             }
         }
@@ -705,7 +705,7 @@ namespace CN.COM.Obnovo.UltraCheque
                 }
                 else
                 {
-                    txtDollars.Text = DecimalToUpper.ToUpper(Convert.ToDecimal(txtHK.Text));
+                    if (decimal.TryParse(txtHK.Text, out decimal amount)) txtDollars.Text = DecimalToUpper.ToUpper(amount);
                 }
             }
         }

@@ -96,6 +96,7 @@ namespace UltraCheque.Tests
         [InlineData(10005.3, "TEN THOUSAND FIVE DOLLARS AND THIRTY CENTS ONLY", "壹萬零伍元參角")]
         [InlineData(1234567.89, "ONE MILLION TWO HUNDRED AND THIRTY FOUR THOUSAND FIVE HUNDRED AND SIXTY SEVEN DOLLARS AND EIGHTY NINE CENTS ONLY", "壹佰貳拾參萬肆仟伍佰陸拾柒元捌角玖分")]
         [InlineData(100000001, "ONE HUNDRED MILLION ONE DOLLARS ONLY", "壹億零壹元整")]
+        [InlineData(2000000000000, "TWO TRILLION DOLLARS ONLY", "貳萬億元整")]
         public void AmountIsWrittenInEnglishAndChineseWords(double amount, string english, string chinese)
         {
             Assert.Equal(english, DecimalToUpper.NumberToString(amount));

@@ -85,6 +85,13 @@ namespace UltraCheque.Tests
                 // A blank corner of the paper, 5 mm in: the uploaded picture shows through.
                 Assert.Equal(Color.FromArgb(10, 200, 30).ToArgb(), screen.GetPixel(Pixels(5), Pixels(85)).ToArgb());
             }
+
+            // Another picture chosen in an edit that is not saved leaves the saved layout's own.
+            string imageId = ((UltraImage)typeof(PrintFormat).GetField("_currentImage", Private).GetValue(_form)).ImageId;
+            _form.Press("Edit");
+            ChooseFile(picture);
+            _form.Press("btnUpload");
+            Assert.NotNull(AppProvider.Formats.GetFormatImageById(imageId));
         }
 
         [Fact]

@@ -74,7 +74,9 @@ namespace UltraCheque.Tests
         [Fact]
         public void ReceiptWithoutPayerOrAmountIsRefused()
         {
-            NewReceipt(Steps.Code("E"), "", "0");
+            // "." is how a user starts typing ".5"; the Chinese words wait for a number.
+            NewReceipt(Steps.Code("E"), "", ".");
+            _form.Set("txtHK", "0");
             _form.Press("Save");
 
             Assert.Equal("New", _form.Mode());

@@ -11,7 +11,7 @@ namespace CN.COM.Obnovo.UltraCheque.Common
         private static readonly string[] Ones = { "", "ONE", "TWO", "THREE", "FOUR", "FIVE", "SIX", "SEVEN", "EIGHT", "NINE",
             "TEN", "ELEVEN", "TWELVE", "THIRTEEN", "FOURTEEN", "FIFTEEN", "SIXTEEN", "SEVENTEEN", "EIGHTEEN", "NINETEEN" };
         private static readonly string[] Tens = { "", "", "TWENTY", "THIRTY", "FORTY", "FIFTY", "SIXTY", "SEVENTY", "EIGHTY", "NINETY" };
-        private static readonly string[] Scales = { "", " THOUSAND", " MILLION", " BILLION" };
+        private static readonly string[] Scales = { "", " THOUSAND", " MILLION", " BILLION", " TRILLION" };
 
         private const string ChineseDigits = "零壹貳參肆伍陸柒捌玖";
         private static readonly string[] ChineseUnits = { "", "拾", "佰", "仟" };
