@@ -72,6 +72,8 @@ namespace UltraCheque.Tests
             Assert.Equal("Clerk", users.Get("txtDisplayName"));
             users.Dispose();
 
+            Assert.Throws<CN.COM.Obnovo.Common.UltraException>(() => UltraSecurityContext.Current.LoginUser(_userId, "wrong"));
+            Assert.Equal("admin", UltraSecurityContext.Current.CurrentUser.UserID);
             UltraSecurityContext.Current.LoginUser(_userId, "pw1");
             TestForm companies = _program.OpenForm<TestForm>(1100);
             ToolStrip toolBar = companies.Controls.OfType<ToolStrip>().Single();

@@ -41,17 +41,18 @@ namespace CN.COM.Obnovo.UltraForms.Security
         public UltraUser LoginUser(string userId,string password)
         {
             var users = AppProvider.Users;
-            _user = users.GetUser(userId);
-            if (_user == null)
+            UltraUser user = users.GetUser(userId);
+            if (user == null)
             {
                 throw new UltraException("User not found");
             }
-            string strPassword=users.GetDecryptPassword(_user);
+            string strPassword=users.GetDecryptPassword(user);
             if (!DataProtection.VerifyPassword(password, null, strPassword))
             {
                 throw new UltraException("Password is Incorrect");
             }
 
+            _user = user;
             AuthorizeUser(_user);
             
 
