@@ -59,7 +59,7 @@ namespace UltraCheque.Tests
             Assert.Single(_program.Messages);
             office.SetTemplatePath(folder);
             Assert.Throws<FormatException>(() => office.OpenTemplate("none.xls"));
-            office.OpenTemplate("report.xls");
+            Assert.True(office.OpenTemplate("report.xls"));
             _program.OnDialog<Form>(dialog =>
             {
                 // Mono's save dialog: the file name box is the empty combo box.

@@ -88,7 +88,7 @@ namespace CN.COM.Obnovo.UltraForms.Services
                 IResourcesService resourcesService =(IResourcesService) _serviceProvider.GetService(typeof(IResourcesService));
                 throw new System.FormatException(resourcesService.GetString("Path_Error"));
             }
-            return false;
+            return true;
         }
 
         /// <summary>
