@@ -219,7 +219,10 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                     try
                     {
                         ms.Write(_images, 0, _images.Length);
-                        backImage = System.Drawing.Image.FromStream(ms);
+                        ms.Position = 0;
+                        // Copied while the stream is open, so the image outlives the stream.
+                        using (Image stored = System.Drawing.Image.FromStream(ms))
+                            backImage = new Bitmap(stored);
                     }
                     finally
                     {
@@ -233,6 +236,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                     backImage = new Bitmap(filePath);
                 }
                 pe.Graphics.DrawImage(backImage, 0, 0, pWidth, pHeight);
+                backImage.Dispose();
             }
 
             if (this.selected)
@@ -289,9 +293,12 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                         string path = Path.Combine(System.Windows.Forms.Application.StartupPath, "schema/" + label.Value);
                         Image image = new Bitmap(path);
                         g.DrawImage(image, label.Location.X + 0.5f, label.Location.Y + 0.5f);
+                        image.Dispose();
                         g.RotateTransform(20f);
                     }
                 }
+                p1.Dispose();
+                p.Dispose();
             }
         }
         //画刻度
@@ -333,6 +340,9 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 }
             }
             g.ResetTransform();
+            p.Dispose();
+            f.Dispose();
+            format.Dispose();
         }
         /// <summary>
         /// 设置标签控件的尺寸
@@ -351,7 +361,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 PWidth = width;
                 PHeight = height;
             }
-            else if (this._labels.Contains(name))
+            else if (this._labels != null && this._labels.Contains(name))
             {
                 UltraLabel label = (UltraLabel)this._labels[name];
                 label.Location = new Point(x, y);
