@@ -180,13 +180,13 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 }
                 else
                 {
-                    if (ReplaceSelectionOrInsert(e, this.Text.Length)) return;//如果是替换或者插入则直接返回
+                    if (e.KeyChar != '-' && ReplaceSelectionOrInsert(e, this.Text.Length)) return;//如果是替换或者插入则直接返回
                 }
 
                 e.Handled = false;
-                // The check uses the text as it was before the keystroke, so a minus sign is
-                // accepted only in an empty box.
-                if (e.KeyChar == '-' && txObj.Length > 0)
+                // The check uses the text after a whole selection is cleared, so a minus sign is
+                // accepted only in an empty or wholly selected box.
+                if (e.KeyChar == '-' && this.Text.Length > 0)
                 { //表示不是在开始添加负数的。
                     e.Handled = true;
                 }
