@@ -271,6 +271,8 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
                 _serviceProvider = null;
                 _appWindow = null;
                 this._htblMenus = null;
+                if (_resourceService != null)
+                    _resourceService.OnLanaguageChanged -= new EventHandler(_resourceService_OnLanaguageChanged);
                 _resourceService = null;
                 if (container != null)
                 {

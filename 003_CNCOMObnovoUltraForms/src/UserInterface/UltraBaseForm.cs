@@ -134,6 +134,7 @@ namespace CN.COM.Obnovo.UltraForms.UserInterface
             if (disposing)
             {
                 _resourceService = null;
+                components.Dispose();
             }
             base.Dispose(disposing);
         }
