@@ -43,6 +43,10 @@ namespace CN.COM.Obnovo.DataBase.Common
 
         protected int ExecuteNonQuery(DbCommand cmd)
         {
+            // A parameter whose value is null would go as not supplied, which SQL Server rejects:
+            // it is sent as NULL.
+            foreach (DbParameter parameter in cmd.Parameters)
+                if (parameter.Value == null) parameter.Value = System.DBNull.Value;
             return cmd.ExecuteNonQuery();
         }
 

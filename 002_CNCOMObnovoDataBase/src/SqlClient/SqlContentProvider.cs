@@ -72,10 +72,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 cmd.Parameters.Add("@UpdatedBy", SqlDbType.NVarChar).Value = userName;
                 // DateTime.Now is the client's local clock, as for CreatedOn at insert.
                 cmd.Parameters.Add("@UpdatedOn", SqlDbType.DateTime).Value = DateTime.Now;
-                // A null property value would go as a parameter with no value, which SQL Server
-                // rejects: it is sent as NULL.
-                foreach (SqlParameter parameter in cmd.Parameters)
-                    if (parameter.Value == null) parameter.Value = DBNull.Value;
 
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
@@ -111,8 +107,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 // CreatedOn is set only here, and SaveContent never changes it. The newest-first
                 // orderings, the row numbers and GenerateMaxContentCode all depend on it.
                 cmd.Parameters.Add("@CreatedOn", SqlDbType.DateTime).Value = DateTime.Now;
-                foreach (SqlParameter parameter in cmd.Parameters)
-                    if (parameter.Value == null) parameter.Value = DBNull.Value;
 
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
@@ -142,8 +136,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                 cmd.Parameters.Add("@Category", SqlDbType.NVarChar).Value = log.Category;
                 cmd.Parameters.Add("@Remark", SqlDbType.NVarChar).Value = log.Remark;
                 cmd.Parameters.Add("@PrintedBy", SqlDbType.NVarChar).Value = log.PrintedBy;
-                foreach (SqlParameter parameter in cmd.Parameters)
-                    if (parameter.Value == null) parameter.Value = DBNull.Value;
                 conn.Open();
                 int result = ExecuteNonQuery(cmd);
             }

@@ -92,8 +92,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
                         "UpdatedOn=@UpdatedOn" +
                         " WHERE FormatID= @FormatID", conn);
                 comm.CommandType = CommandType.Text;
-                // SqlClient treats a parameter whose Value is null as not supplied, so each
-                // property bound here must be non-null. DBNull.Value is what writes SQL NULL.
                 comm.Parameters.Add("@FormatID", SqlDbType.VarChar).Value = format.FormatId;
                 comm.Parameters.Add("@FormatInfoID", SqlDbType.VarChar).Value = format.FormatInfoId;
                 comm.Parameters.Add("@CompanyID", SqlDbType.NVarChar).Value = format.CompanyId;

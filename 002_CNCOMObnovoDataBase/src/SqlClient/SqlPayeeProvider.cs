@@ -58,8 +58,6 @@ namespace CN.COM.Obnovo.DataBase.SqlClient
               SqlCommand cmd = new SqlCommand("UPDATE TB_PAYEE SET CompanyID = @CompanyID,PayeeCode = @PayeeCode, Company = @Company,Address = @Address, ContactPerson = @ContactPerson,Phone=@Phone,Fax=@Fax, Email=@Email, UpdatedBy=@UpdatedBy,UpdatedOn=@UpdatedOn WHERE PayeeID= @PayeeID", sqlConnection);
                 cmd.CommandType = CommandType.Text;
 
-                // Each property must be a value or DBNull.Value. With a plain null, SqlClient
-                // treats the parameter as not supplied and the command fails.
                 cmd.Parameters.Add("@PayeeID", SqlDbType.VarChar).Value = payee.PayeeId;
                 cmd.Parameters.Add("@CompanyID", SqlDbType.NVarChar).Value = payee.CompanyId;
                 cmd.Parameters.Add("@PayeeCode", SqlDbType.NVarChar).Value = payee.PayeeCode;
